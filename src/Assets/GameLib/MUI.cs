@@ -402,7 +402,7 @@ public class MUI : MonoBehaviour {
 		GameObject go = Instantiate( Resources.Load( "Menu/" + nam )) as GameObject;
 		go.name = nam;
 		MyCanvas scr = go.GetComponent<MyCanvas>();
-		scr.Setup( key, new string[]{ string.Empty } );
+		scr.Setup( key, new string[0] );
 		return scr;
 	}
 

@@ -259,11 +259,11 @@ public class MyButton : MonoBehaviour {
 			break;
 
 			case TYPE.SHARE:
-					MIO.TakeScreenShotWithShare(tweet:MIO.GetDefaultTweet(),url:MIO.GetShortUrl());
+					MIO.TakeScreenShotWithShare(txt:MIO.GetDefaultTweet(),url:MIO.GetShortUrl());
 			break;
 
 			case TYPE.SHARE_TEXT:
-					MIO.Share(tweet:MIO.GetDefaultTweet(),url:MIO.GetShortUrl());
+					MIO.Share(txt:MIO.GetDefaultTweet(),url:MIO.GetShortUrl());
 			break;
 
 			case TYPE.SHARE_UNDER:

@@ -50,7 +50,7 @@ public class MyCanvas : MonoBehaviour
 
 	public	bool		dialogMode		= false;
 	public	EFFECT		effect			= EFFECT.NOP;
-	public	MyButton.EFFECT		buttonEffect	= MyButton.EFFECT.NOP;
+	public	MyButton.EFFECT		buttonEffect	= MyButton.EFFECT.NONE;
 	public	GameObject[]		changeShareIcon;
 	public	MODE		mode			= MODE.STANDBY;
 	public	float		lastValue		= 0.0f;

@@ -78,3 +78,14 @@ public class MyObject : MonoBehaviour {
         obj.transform.GetChild((flag) ? 1 : 0).GetComponent<UnityEngine.UI.Toggle>().isOn = true;
     }
 }
+
+public static class MyObjectExtension {
+    public static GameObject GetChildFromAll(this GameObject obj, string nam)
+    {
+        return MyObject.GetChildFromAll(obj, nam);
+    }
+    public static GameObject[] GetChildsFromAllContain(this GameObject obj, string nam)
+    {
+        return MyObject.GetChildsFromAllContain(obj, nam);
+    }
+}

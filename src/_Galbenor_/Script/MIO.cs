@@ -189,7 +189,7 @@ public class MIO : MonoBehaviour {
 		//スクリーンショット画像は事前に消しておく
 		DestroyScreenShot();
 		//スクリーンショット設置
-		if(MUI.planeMode == MUI.PLANEMODE.XY) {
+		if(MUI.planeMode == MUI.PLANE.XY) {
 			scrSignboard = (Instantiate(Resources.Load("PreFab/Signboard/Signboard_XY")) as GameObject).GetComponent<Signboard>();
 		} else {
 			scrSignboard = (Instantiate(Resources.Load("PreFab/Signboard/Signboard_XZ")) as GameObject).GetComponent<Signboard>();
@@ -205,7 +205,7 @@ public class MIO : MonoBehaviour {
 			scrSignboard.SetScaleFitY(sy);										//XY:Y幅指定
 		scrSignboard.AddFadeIn(0f, 0.5f);											//フェードイン
 		scrSignboard.AddMove(0f, 1f, posB);										//終了位置移動
-		if(MUI.planeMode == MUI.PLANEMODE.XY) {
+		if(MUI.planeMode == MUI.PLANE.XY) {
 			scrSignboard.AddRotate(0f, 0f, new Vector3(0f, 0f, 360 + Random.Range(-180, 180)));	//回転
 			scrSignboard.AddRotate(0.1f, 0.9f, new Vector3(0f, 0f, 360 + Random.Range(-10, 10)));	//回転（微震動）
 		} else {
