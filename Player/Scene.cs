@@ -136,7 +136,7 @@ public static class Scene {
 	}
 
 	// An object with its components; a scene root stays inactive (no Awake) until Activate.
-	static GameObject Obj(string name, Transform parent, params Type[] types) {
+	public static GameObject Obj(string name, Transform parent, params Type[] types) {
 		GameObject go = new GameObject(name, types.Where(t => t == typeof(RectTransform)).ToArray());
 		if (parent == null) go.SetActive(Engine.building);
 		else go.transform.parent = parent;
@@ -144,7 +144,7 @@ public static class Scene {
 		foreach (Type t in types.Where(t => t != typeof(RectTransform))) go.AddComponent(t);
 		return go;
 	}
-	static void Activate(GameObject go) { go.SetActive(true); }
+	public static void Activate(GameObject go) { go.SetActive(true); }
 
 	static GameObject Canvas(string name) {
 		GameObject root = Obj(name, null, typeof(RectTransform), typeof(UnityEngine.UI.Canvas), typeof(CanvasScaler), typeof(MyCanvas));

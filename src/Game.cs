@@ -101,6 +101,7 @@ public class Game : MonoBehaviour {
 		// アイテムで下げた火力は一度使えば戻る
 		if(WasPowerChangeUsed){
 			SetFirePower(3);
+			WasPowerChangeUsed=false;
 		}
 
 		if(MUI.IsDialog){

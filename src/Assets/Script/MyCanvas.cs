@@ -409,7 +409,6 @@ public class MyCanvas : MonoBehaviour
 		float	rat;
 		if(termTtans <= count)
 		{
-			transMode	= TRANS.NOP;
 			rat			= 1.0f;
 		}
 		else
@@ -428,6 +427,7 @@ public class MyCanvas : MonoBehaviour
 		{
 			objPanel.transform.localScale	= Vector3.Lerp(sclFr, sclTo, rat);
 		}
+		if(rat == 1.0f)	transMode	= TRANS.NOP;
 	}
 
 	// ------------------------------------------------------------------------
