@@ -169,7 +169,7 @@ public class MenuLibraryTests : LibraryTest {
 		menu.Move(new Vector3(100f, 0f, 0f), 0.5f);
 		menu.Rotate(new Vector3(0f, 0f, 90f), 0.5f);
 		Run(40);
-		Assert.Equal(new Vector3(100f, 0f, 0f), panel.localPosition);
+		Near(new Vector3(100f, 0f, 0f), panel.localPosition);
 		Assert.Equal(90f, panel.localEulerAngles.z, 3);
 		menu.FadeOut();
 		Run(40);

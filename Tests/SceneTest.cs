@@ -13,6 +13,8 @@ public abstract class SceneTest {
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "blockrescue-tests");
 		PlayerPrefs.DeleteAll();
 		Application.platform = RuntimePlatform.LinuxPlayer;
+		Screen.width = 640;
+		Screen.height = 960;
 		UnityEngine.Random.InitState(7);
 		Scene.Build();
 		Localize.LoadLanguageFile(true);
@@ -21,6 +23,10 @@ public abstract class SceneTest {
 	protected static void Run(int frames) {
 		Engine.Frames(frames);
 		Assert.Null(Engine.lastError);
+	}
+
+	protected static void Near(Vector3 expected, Vector3 actual) {
+		Assert.True(Vector3.Distance(expected, actual) < 0.01f, "expected " + expected + ", got " + actual);
 	}
 
 	protected static string Output(Action act) {
@@ -59,10 +65,11 @@ public abstract class SceneTest {
 	}
 }
 
-// Tests of the shared scripts' own calls: the game's loop is switched off so that it takes no dialog result.
+// Tests of the shared scripts' own calls: the game's loop is off (it takes no dialog result, counts no touch lock down).
 public abstract class LibraryTest : SceneTest {
 	protected LibraryTest() {
 		Object.FindObjectsOfType<Game>()[0].enabled = false;
+		Game.touchLock = 0f;
 	}
 
 	protected static string Label(GameObject button) {

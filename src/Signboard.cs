@@ -36,6 +36,8 @@ public class Signboard : MonoBehaviour {
 	Renderer cmpRen;
 	Transform traTail;
 	GameObject objTailTarget;
+	Command cmdTail;
+	float rateTail;
 
 	void Awake() {
 		cmpRen=GetComponent<Renderer>();
@@ -86,10 +88,15 @@ public class Signboard : MonoBehaviour {
 				transform.localEulerAngles=Vector3.Lerp(c.from,c.vec,rate);
 				break;
 			case CMD.TAIL:
-				Tail(c,rate);
+				cmdTail=c;
+				rateTail=rate;
 				break;
 			}
 			c.done=(c.time+c.term<=count);
+		}
+		// 尻尾は看板が動いた後に、目標へ向け直す
+		if(cmdTail!=null){
+			Tail(cmdTail,rateTail);
 		}
 	}
 
@@ -136,6 +143,8 @@ public class Signboard : MonoBehaviour {
 
 	public void BattiReset() {
 		batch.Clear();
+		cmdTail=null;
+		objTailTarget=null;
 		count=-1f;
 	}
 
