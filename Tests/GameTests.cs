@@ -68,6 +68,11 @@ public class GameTests : SceneTest {
 	[Fact]
 	public void SurvivorEscapesOnTheFloorStaysOnABlockAndDiesInFire() {
 		Stage("0000000000", "3000000000", "0000000000", "0000000000");
+		Material skin = BlockAt(0, 2).transform.FindChild("Mesh").GetComponent<Renderer>().material;
+		Near(new Vector2(0.25f, 1f), skin.mainTextureScale);
+		System.Collections.Generic.HashSet<float> cells = new System.Collections.Generic.HashSet<float>();
+		for (int i = 0; i < 200; i++) { Run(1); cells.Add(skin.mainTextureOffset.x); }
+		Assert.Equal(new[] { 0f, 0.25f, 0.5f }, cells.OrderBy(c => c));
 		Game.SetFirePower(1);
 		TapCell(0, 1);
 		Run(180);

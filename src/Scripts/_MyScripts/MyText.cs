@@ -45,7 +45,7 @@ public class MyText : MonoBehaviour {
         string txt2 = null;
         for (int i = 0; i < txt.Length; i++)
         {
-            txt2 += (char)(txt[i] - 65248);
+            txt2 += txt[i] == '　' ? ' ' : (char)(txt[i] - 65248);
         }
         return txt2;
     }
