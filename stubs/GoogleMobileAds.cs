@@ -24,13 +24,12 @@ namespace GoogleMobileAds.Api {
 	public class BannerView {
 		public event EventHandler<EventArgs> OnAdLoaded, OnAdClosed, OnAdLeavingApplication;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-		public bool visible;
 
 		public BannerView(string id, AdSize size, AdPosition position) {}
-		public void LoadAd(AdRequest request) { visible = true; if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty); }
-		public void Show() { visible = true; }
-		public void Hide() { visible = false; }
-		public void Destroy() { visible = false; }
+		public void LoadAd(AdRequest request) { if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty); }
+		public void Show() {}
+		public void Hide() {}
+		public void Destroy() {}
 	}
 
 	public class InterstitialAd {

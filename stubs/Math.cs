@@ -170,7 +170,6 @@ namespace UnityEngine {
 	public static class Random {
 		static System.Random rnd = new System.Random();
 		public static void InitState(int seed) { rnd = new System.Random(seed); }
-		public static float value { get { return (float)rnd.NextDouble(); } }
 		public static float Range(float min, float max) { return min + (float)rnd.NextDouble() * (max - min); }
 		public static int Range(int min, int max) { return max <= min ? min : rnd.Next(min, max); }
 	}

@@ -95,7 +95,7 @@ namespace UnityEngine {
 		public bool enabled = true;
 		public Vector3 center;
 		public Vector3 size = Vector3.one;
-		public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
+		internal Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
 
 		internal Vector3 Min { get { return transform.position + center - Vector3.Scale(transform.lossyScale, size) / 2; } }
 		internal Vector3 Max { get { return transform.position + center + Vector3.Scale(transform.lossyScale, size) / 2; } }
@@ -119,15 +119,12 @@ namespace UnityEngine {
 		public Collider collider;
 		public ContactPoint[] contacts;
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public struct RaycastHit {
 		public Vector3 point;
-		public float distance;
 		public Collider collider;
 		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	public static class Physics {
@@ -166,7 +163,6 @@ namespace UnityEngine {
 				if (enter <= 0 || exit < enter || best < enter) continue;
 				best = enter;
 				hit.collider = c;
-				hit.distance = enter;
 				hit.point = origin + d * enter;
 			}
 			return hit.collider != null;
