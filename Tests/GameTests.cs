@@ -4,6 +4,10 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 public class GameTests : SceneTest {
+	static string Rescued() {
+		return Object.FindObjectsOfType<GUIText>().Single(t => t.name.StartsWith("TextEscape")).text;
+	}
+
 	[Fact]
 	public void PlayTakesAnItemBurnsRescuesBlowsABombAndLosesThenReplays() {
 		Run(60);
@@ -13,7 +17,7 @@ public class GameTests : SceneTest {
 		TapCell(1, 1);
 		Run(300);
 		Assert.Equal(3, Game.firePower);
-		Assert.Contains("Rescued 1", Object.FindObjectsOfType<GUIText>().Single(t => t.name.StartsWith("TextEscape")).text);
+		Assert.Contains("Rescued 1", Rescued());
 		Assert.Equal("Survivor", BlockAt(6, 3).name);
 		TapCell(4, 2);
 		Run(120);
@@ -77,12 +81,12 @@ public class GameTests : SceneTest {
 		TapCell(0, 1);
 		Run(180);
 		Assert.Equal("Survivor", BlockAt(0, 1).name);
-		Assert.Contains("Rescued 0", Object.FindObjectsOfType<GUIText>().Single(t => t.name.StartsWith("TextEscape")).text);
+		Assert.Contains("Rescued 0", Rescued());
 		Stage("0000000000", "3000000300", "0000000000");
 		Game.SetFirePower(1);
 		TapCell(0, 0);
 		Run(240);
-		Assert.Contains("Rescued 1", Object.FindObjectsOfType<GUIText>().Single(t => t.name.StartsWith("TextEscape")).text);
+		Assert.Contains("Rescued 1", Rescued());
 		Assert.Single(Object.FindObjectsOfType<Escaper>());
 		Assert.Equal(Game.SCENE.GAMING, Game.scene);
 		Game.SetFirePower(2);
