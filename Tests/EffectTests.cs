@@ -58,7 +58,7 @@ public class EffectTests : LibraryTest {
 		Assert.Equal(1f, GUI.color.r);
 		Run(80);
 		Assert.False(MUI.IsFlash);
-		MUI.FlashStart(2f, Color.white, 5);
+		MUI.FlashStart(2f, Color.white);
 		Run(70);
 		Assert.True(MUI.IsFlash);
 		MUI.FlashStop();

@@ -168,7 +168,9 @@ public class MenuLibraryTests : LibraryTest {
 		Assert.Equal("Title", panel.FindChild("TextMessage").GetComponent<Text>().text);
 		menu.Move(new Vector3(100f, 0f, 0f), 0.5f);
 		menu.Rotate(new Vector3(0f, 0f, 90f), 0.5f);
+		menu.Zoom(new Vector3(2f, 2f, 1f), 0.5f);
 		Run(40);
+		Near(new Vector3(2f, 2f, 1f), panel.localScale);
 		Near(new Vector3(100f, 0f, 0f), panel.localPosition);
 		Assert.Equal(90f, panel.localEulerAngles.z, 3);
 		menu.FadeOut();

@@ -24,6 +24,11 @@ public class StageTests : SceneTest {
 		Assert.Equal("Dummy", BlockAt(0, 2).name);
 		Assert.Equal("Bomb", BlockAt(3, 2).name);
 		Assert.Equal("ItemDown2", BlockAt(4, 5).name);
+
+		StageConstructer.planeMode = 1;
+		StageConstructer.Build(new int[2, 4]);
+		Assert.Equal(new Rect(-0.5f, -1.5f, 1f, 3f), StageConstructer.stageEdge);
+		Assert.Equal(new Rect(-1f, -2f, 2f, 4f), StageConstructer.stageNext);
 	}
 
 	[Fact]

@@ -140,8 +140,8 @@ public class StageConstructer : MonoBehaviour {
             }
             stageEdge.xMin = origin.x + (-sizeX / 2.0f) * gridSizeX + gridSizeX / 2.0f;
             stageEdge.xMax = origin.x + ((-sizeX / 2.0f) + sizeX - 1) * gridSizeX + gridSizeX / 2.0f;
-            stageEdge.yMin = origin.z + 0 * gridSizeY + gridSizeY / 2.0f;
-            stageEdge.yMax = origin.z + (sizeY - 1) * gridSizeY + gridSizeY / 2.0f;
+            stageEdge.yMin = origin.z + (-sizeY / 2.0f) * gridSizeY + gridSizeY / 2.0f;
+            stageEdge.yMax = origin.z + ((-sizeY / 2.0f) + sizeY - 1) * gridSizeY + gridSizeY / 2.0f;
         }
 
         stageNext.xMin = stageEdge.xMin - gridSizeX / 2.0f;

@@ -105,7 +105,7 @@ public class MUI : MonoBehaviour {
 					IsFlash = false;
 				}
 				flashTurn--;
-				if( flashTurn <= 0 ) {
+				if( flashTurn == 0 ) {
 					IsFlash = false;
 				}
 			}

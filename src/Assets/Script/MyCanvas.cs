@@ -425,7 +425,7 @@ public class MyCanvas : MonoBehaviour
 		}
 		if((transMode & TRANS.ZOOM) == TRANS.ZOOM)
 		{
-			objPanel.transform.localScale	= Vector3.Lerp(sclFr, sclTo, rat);
+			objPanel.transform.localScale	= defaultScale	= Vector3.Lerp(sclFr, sclTo, rat);
 		}
 		if(rat == 1.0f)	transMode	= TRANS.NOP;
 	}
