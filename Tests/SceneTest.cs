@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -16,8 +17,10 @@ public abstract class SceneTest {
 		Screen.width = 640;
 		Screen.height = 960;
 		UnityEngine.Random.InitState(7);
+		Application.systemLanguage = SystemLanguage.English;
+		// No language loaded yet, as in a new program: the scene's canvases load it from the preference or the system.
+		typeof(Localize).GetField("initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		Scene.Build();
-		Localize.LoadLanguageFile(true);
 	}
 
 	protected static void Run(int frames) {
