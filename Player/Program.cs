@@ -32,7 +32,7 @@ while (!Engine.quit && (line = Console.ReadLine()) != null) {
 				break;
 		}
 	}
-	catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException) {
+	catch (Exception e) when (e is FormatException || e is OverflowException || e is IndexOutOfRangeException || e is ArgumentException) {
 		Console.WriteLine("commands: tap X Y | press NAME | key NAME | wait N | show");
 	}
 }

@@ -15,6 +15,14 @@ public class LocalizeTests : SceneTest {
 		Assert.Equal(string.Empty, Localize.GetText("NoSuchKey"));
 		Assert.Equal(17, Localize.LoadAdditionalText("Primary").Length);
 		Assert.Null(Localize.LoadAdditionalText("NoSuchFile"));
+		Engine.RegisterAsset("Localize/Secondary", () => new TextAsset("Extra|More|もっと\n\nX\n"));
+		Engine.RegisterAsset("Localize/SecondaryMulti", () => new TextAsset("key|English|Japanese\n\nMaybe|Maybe|たぶん\n"));
+		Localize.LoadLanguageFile(true);
+		Assert.Equal("もっと", Localize.GetText("Extra"));
+		Assert.Equal("たぶん", Localize.GetText("Maybe"));
+		Assert.Single(Localize.LoadAdditionalText("Secondary"));
+		Engine.RegisterAsset("Localize/Secondary", () => null);
+		Engine.RegisterAsset("Localize/SecondaryMulti", () => null);
 	}
 
 	[Fact]

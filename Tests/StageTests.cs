@@ -15,6 +15,12 @@ public class StageTests : SceneTest {
 		Assert.Null(BlockAt(4, 1));
 		Assert.Equal(new Rect(-0.5f, 0.5f, 1f, 1f), StageConstructer.stageEdge);
 		Assert.Equal(new Rect(-1f, 0f, 2f, 2f), StageConstructer.stageNext);
+		foreach (Block b in Object.FindObjectsOfType<Block>()) Object.Destroy(b.gameObject);
+		Run(1);
+		StageConstructer.Build(new TextAsset("20\n3\n"));
+		Run(1);
+		Assert.Null(BlockAt(5, 1));
+		Assert.Null(BlockAt(4, 2));
 
 		Assert.Equal(Block.TYPE_BOMB, StageConstructer.GetStage(0)[4, 2]);
 		Assert.Equal(Block.TYPE_WALL, StageConstructer.GetStage(1)[0, 2]);
@@ -40,5 +46,7 @@ public class StageTests : SceneTest {
 		Assert.Equal(4u, StageConstructer.mapStatus[1].Offset);
 		Assert.Equal(new int[,] { { 1, 3 }, { 2, -1 } }, StageConstructer.GetStage(0));
 		Assert.Equal(new int[,] { { 5 } }, StageConstructer.GetStage(1));
+		StageConstructer.ReadData(new TextAsset(".Map\r\n3\r\n12\r\n\r\n.End\r\n"));
+		Assert.Equal(new int[,] { { 3, 1 }, { -1, 2 } }, StageConstructer.GetStage(0));
 	}
 }

@@ -121,7 +121,7 @@ public class Block : MonoBehaviour {
 		else if(type==TYPE_ITEM_D1 || type==TYPE_ITEM_D2){
 			if(WasGreetinged==false) {
 				if(transform.position.y<=8f) {
-					GameObject obj=Instantiate(Game.PtItemAppear,transform.position,new Quaternion(0f,0,0,0)) as GameObject;
+					GameObject obj=Instantiate(Game.PtItemAppear,transform.position,Quaternion.identity) as GameObject;
 					obj.transform.parent=transform;
 					Sound.Play((Game.SE)(11+type-TYPE_ITEM_D2));
 					WasGreetinged=true;

@@ -154,10 +154,10 @@ public class Localize : MonoBehaviour { // シングルトン
             string line;
             while ((line = reader.ReadLine()) != null)
             {
-                if (line.Substring(0, 2) == "//") continue; // コメント行は登録しない
+                if (line.Length < 2 || line.Substring(0, 2) == "//") continue; // 空行・コメント行は登録しない
                 string[] col = line.Split('|');
                 string key = col[0];
-                string text = col[textLang];
+                string text = textLang < col.Length ? col[textLang] : col[1];
                 text = text.Replace("\\n", "\n");
                 textTable.Add(key, text);
             }
@@ -217,10 +217,10 @@ public class Localize : MonoBehaviour { // シングルトン
             string line;
             while ((line = reader.ReadLine()) != null)
             {
-                if (line.Substring(0, 2) == "//") continue; // コメント行は登録しない
+                if (line.Length < 2 || line.Substring(0, 2) == "//") continue; // 空行・コメント行は登録しない
                 string[] col = line.Split('|');
                 string key = col[0];
-                string text = col[textLang];
+                string text = textLang < col.Length ? col[textLang] : string.Empty;
                 if (text == string.Empty) text = col[1];
                 text = text.Replace("\\n", "\n");
                 textTableMulti.Add(key, text);
@@ -295,7 +295,7 @@ public class Localize : MonoBehaviour { // シングルトン
         string line;
         while ((line = reader.ReadLine()) != null)
         {
-            if (line.Substring(0, 2) == "//") continue; // コメント行は登録しない
+            if (line.Length < 2 || line.Substring(0, 2) == "//") continue; // 空行・コメント行は登録しない
             string[] col = line.Split('|');
             string text = string.Empty;
             if (textLang - 1 < col.Length) text = col[textLang - 1];

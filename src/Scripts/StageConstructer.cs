@@ -71,9 +71,9 @@ public class StageConstructer : MonoBehaviour {
         stage = new int[sizeX, sizeY];
         for (int i = 0; i < lines.Length; i++)
         {
-            for (int j = 0; j < lines[i].Length; j++)
+            for (int j = 0; j < sizeX; j++)
             {
-                stage[j, i] = chipTable.IndexOf(lines[i].Substring(j, 1)) - 1;
+                stage[j, i] = j < lines[i].Length ? chipTable.IndexOf(lines[i].Substring(j, 1)) - 1 : -1;   // 短い行の残りは空き
                 if (0 <= stage[j, i]) chips++;
             }
         }
@@ -132,7 +132,7 @@ public class StageConstructer : MonoBehaviour {
                 {
                     if (stage[j, i] < 0) continue;
                     block = Instantiate(chipPrefab[stage[j, i]], new Vector3(0, 0), Quaternion.identity) as GameObject;
-                    block.name = chipPrefab[stage[j, i]].name;
+                    block.name = chipName[stage[j, i]];
                     block.transform.position =
                         new Vector3(origin.x + ((-sizeX / 2.0f) + j) * gridSizeX + gridSizeX / 2.0f,
                               origin.y, origin.z + ((-sizeY / 2.0f) + i) * gridSizeY + gridSizeY / 2.0f);
@@ -161,7 +161,7 @@ public class StageConstructer : MonoBehaviour {
         ArrayList SquareArray = new ArrayList();
         uint StartOffset = 0;
         MapStatus mp = new MapStatus();
-        string[] lines = stageData.text.Split('\n');
+        string[] lines = stageData.text.Replace("\r", string.Empty).Split('\n');
         for (int i = 0; i < lines.Length; i++)
         {
             if (lines[i].StartsWith(".Map"))
@@ -180,9 +180,13 @@ public class StageConstructer : MonoBehaviour {
             }
 
             if (lines[i] == string.Empty) continue;
-            for (int j = 0; j < lines[i].Length; j++)
+            if (mp.sizeY == 0)   // マップの幅は次の .Map / .End までの最長の行、短い行の残りは空き
             {
-                SquareArray.Add((byte)(chipTable.IndexOf(lines[i].Substring(j, 1)) - 1));
+                for (int k = i; k < lines.Length && !lines[k].StartsWith("."); k++) mp.sizeX = Math.Max(mp.sizeX, (ushort)lines[k].Length);
+            }
+            for (int j = 0; j < mp.sizeX; j++)
+            {
+                SquareArray.Add((byte)(j < lines[i].Length ? chipTable.IndexOf(lines[i].Substring(j, 1)) - 1 : -1));
                 StartOffset++;
             }
             mp.sizeX = Math.Max(mp.sizeX, (ushort)lines[i].Length);
