@@ -188,5 +188,13 @@ public class MenuLibraryTests : LibraryTest {
 		Run(2);
 		Assert.True(menu.gameObject.activeSelf);
 		Assert.Equal(MyCanvas.MODE.INPUT, menu.mode);
+		menu.fadeEffect = MyCanvas.FADE_EFFECT.NOP;
+		menu.FadeIn();
+		Run(1);
+		Assert.Equal(MyCanvas.MODE.INPUT, menu.mode);
+		Assert.Equal(1f, panel.GetComponent<CanvasGroup>().alpha);
+		menu.FadeOut();
+		Run(1);
+		Assert.False(menu.gameObject.activeSelf);
 	}
 }

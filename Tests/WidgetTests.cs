@@ -56,6 +56,8 @@ public class WidgetTests : LibraryTest {
 		Assert.Equal(2f * MUI.aspectRatio, txt.transform.localScale.y, 3);
 		MUI.SetTextAspectRatioAdjustHeight(txt, 1f, 1f);
 		Assert.Equal(txt.transform.localScale.y / MUI.aspectRatio, txt.transform.localScale.x, 3);
+		Camera.main.transform.eulerAngles = new Vector3(90f, 0f, 0f);
+		Assert.Equal(16f, MUI.GetFitRateY(1f), 2);
 	}
 
 	[Fact]
@@ -86,6 +88,12 @@ public class WidgetTests : LibraryTest {
 		for (int i = 0; i < 40; i++) { corner.CallEveryFrame(true); Run(1); }
 		Assert.Equal(CornerButton.MODE.INPUT, corner.mode);
 		Near(new Vector3(0.05f, 0.95f, 0f), corner.transform.position);
+		Input.mousePosition = new Vector3(0.1f * Screen.width, 0.99f * Screen.height, 0f);
+		Input.SetMouseButton(0, true);
+		Assert.False(corner.CallEveryFrame(true));
+		Input.SetMouseButton(0, false);
+		Run(1);
+		corner.CallEveryFrame(true);
 		Input.mousePosition = new Vector3(0.1f * Screen.width, 0.93f * Screen.height, 0f);
 		Input.SetMouseButton(0, true);
 		Assert.True(corner.CallEveryFrame(true));
@@ -105,6 +113,11 @@ public class WidgetTests : LibraryTest {
 		for (int i = 0; i < 40; i++) { corner.CallEveryFrame(false); Run(1); }
 		Assert.Equal(CornerButton.MODE.NOP, corner.mode);
 		Near(new Vector3(-0.05f, 1.05f, 0f), corner.transform.position);
+		corner.anchor = TextAnchor.MiddleCenter;
+		corner.SetArea(corner.size, corner.maxCentimeter);
+		Run(5);
+		Assert.Equal(-tex.pixelInset.width / 2f, tex.pixelInset.x, 2);
+		Assert.Equal(-tex.pixelInset.height / 2f, tex.pixelInset.y, 2);
 	}
 
 	[Fact]
@@ -167,8 +180,11 @@ public class WidgetTests : LibraryTest {
 		Assert.InRange(anm.fillAmount, 0.31f, 0.49f);
 		Run(40);
 		Assert.Equal(0.3f, anm.fillAmount, 4);
+		gauge.animationTime = 2f;
 		gauge.Change(150);
 		Assert.Equal(100, gauge.value);
+		Run(160);
+		Assert.Equal(1f, anm.fillAmount, 4);
 	}
 
 	[Fact]
@@ -222,11 +238,16 @@ public class WidgetTests : LibraryTest {
 		Near(Vector2.zero, ((RectTransform)eff.transform).anchoredPosition);
 		Assert.Equal(0f, eff.transform.localEulerAngles.z);
 		Assert.Equal(Color.white, eff.GetComponent<Text>().color);
+		eff.FadeIn(MyGuiEffect.EFFECT.FADE_IN_ZOOM, 0.5f);
+		Run(35);
+		Near(Vector3.one, eff.transform.localScale);
 		eff.FadeIn(MyGuiEffect.EFFECT.FADE_IN, 0.5f);
 		Run(15);
 		Assert.Equal(0.5f, eff.GetComponent<CanvasGroup>().alpha, 1);
 		eff.FadeOut(MyGuiEffect.EFFECT.FADE_OUT_ZOOM, 0.5f);
-		Run(35);
+		Run(1);
+		Assert.InRange(eff.transform.localScale.x, 1f, 1.01f);
+		Run(34);
 		Assert.False(eff.gameObject.activeSelf);
 	}
 
@@ -262,6 +283,10 @@ public class WidgetTests : LibraryTest {
 		Input.touches = new Touch[0];
 		Run(1);
 		Assert.Equal(-1, MyTouch.status[0].fingerId);
+		UnityEngine.EventSystems.EventSystem.current.pointerOverUI = true;
+		Input.SetMouseButton(0, true);
+		Run(1);
+		Assert.Null(MyTouch.selectedGameObject);
 	}
 
 	[Fact]

@@ -32,6 +32,14 @@ namespace UnityEngine {
 		public GUIStyle GetStyle(string styleName) { return Array.Find(customStyles, s => s.name == styleName); }
 	}
 
+	public enum EventType { Layout, Repaint }
+
+	// The GUI event OnGUI is called for: each frame a layout event, then a repaint.
+	public class Event {
+		public static Event current { get; internal set; }
+		public EventType type;
+	}
+
 	public static class GUI {
 		public static Color color = Color.white;
 		public static void DrawTexture(Rect position, Texture image) {}

@@ -87,10 +87,11 @@ namespace UnityEngine.UI {
 
 namespace UnityEngine.EventSystems {
 
-	// No pointer is ever over the UI here: taps go to the world.
+	// Nothing is drawn, so the host says when the pointer is over the UI (never, unless it sets it).
 	public class EventSystem : Behaviour {
 		public static EventSystem current { get { return Object.FindObjectsOfType<EventSystem>().FirstOrDefault(); } }
-		public bool IsPointerOverGameObject() { return false; }
-		public bool IsPointerOverGameObject(int pointerId) { return false; }
+		public bool pointerOverUI;
+		public bool IsPointerOverGameObject() { return pointerOverUI; }
+		public bool IsPointerOverGameObject(int pointerId) { return pointerOverUI; }
 	}
 }

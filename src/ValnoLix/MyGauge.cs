@@ -40,7 +40,7 @@ public class MyGauge : MonoBehaviour
         }
 
         if (prewait <= countStart) {
-            count = Mathf.Min(1.0f, count + Time.deltaTime);
+            count = Mathf.Min(animationTime, count + Time.deltaTime);
             cmpImgAnm.fillAmount = Mathf.Lerp(moveFr, moveTo, count / animationTime);
 
             if (animationTime <= count) {

@@ -336,7 +336,7 @@ public class MyGuiEffect : MonoBehaviour
     {
         float rate = (fadTerm <= fadCount) ? 1.0f : fadCount / fadTerm;
         cmpGrp.alpha = Mathf.Lerp(0.0f, 1.0f, rate);
-        float size = Mathf.SmoothStep(fadeInScale, fadeOutScale, rate);
+        float size = Mathf.SmoothStep(fadeInScale, 1.0f, rate);
         transform.localScale = new Vector3(size, size, 1);
     }
 
@@ -344,7 +344,7 @@ public class MyGuiEffect : MonoBehaviour
     {
         float rate = 1.0f - ((fadTerm <= fadCount) ? 1.0f : fadCount / fadTerm);
         cmpGrp.alpha = Mathf.Lerp(0.0f, 1.0f, rate);
-        float size = Mathf.SmoothStep(fadeInScale, fadeOutScale, rate);
+        float size = Mathf.SmoothStep(fadeOutScale, 1.0f, rate);
         transform.localScale = new Vector3(size, size, 1);
     }
 

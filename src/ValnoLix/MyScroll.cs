@@ -120,6 +120,7 @@ public class MyScroll : MonoBehaviour
 
     public void Reset()
     {
+        if (line == null) return;    // the editor sends Reset before Awake
         for (int i = 0; i < line.Length; i++) {
             if (i < transform.childCount) {
                 Destroy(transform.GetChild(i).gameObject);

@@ -82,6 +82,11 @@ public class MUI : MonoBehaviour {
 	}
 
 	void OnGUI () {
+		// 描画イベントでだけ進める（OnGUIは1フレームに何度も呼ばれる）
+		if( Event.current.type != EventType.Repaint ) {
+			return;
+		}
+
 		// フェード
 		if( IsFade ) {
 			fadeCount = Mathf.Min( 1.0f, fadeCount + Time.deltaTime * fadeSpeed );
@@ -278,7 +283,7 @@ public class MUI : MonoBehaviour {
 		}
 		else {
 			Vector3 min = Camera.main.ViewportToWorldPoint( new Vector3( 0, 0, 0 ));
-			Vector3 max = Camera.main.ViewportToWorldPoint( new Vector3( 1, 0, 1 ));
+			Vector3 max = Camera.main.ViewportToWorldPoint( new Vector3( 1, 1, 0 ));
 			return ( max.z - min.z ) * rateY;
 		}
 	}
@@ -311,7 +316,7 @@ public class MUI : MonoBehaviour {
 			string[] words = style.name.ToString().Split(new string[]{"*"}, System.StringSplitOptions.None );	//ラベルに*は使わない。
 			float bias = 1.0f;
 			if( 1 < words.Length ) {
-				bias = float.Parse( words[1] );
+				bias = float.Parse( words[1], System.Globalization.CultureInfo.InvariantCulture );
 			}
 			style.fontSize = (int)(size * bias * Screen.height / defaultScreenSize.y);
 			style.margin = GuiGetOffset( 3, 3, 3, 3 );

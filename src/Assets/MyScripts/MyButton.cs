@@ -188,9 +188,12 @@ public class MyButton : MonoBehaviour {
 		if( btn != null )
 		{
 			if( btn.isOn )
-				gameObject.SetActive(true);
+				ShowPulldown();
 			else
+			{
+				mode = MODE.NOP;
 				gameObject.SetActive(false);
+			}
 		}
 		else
 		{

@@ -71,6 +71,7 @@ public class MyCanvas : MonoBehaviour
 	Vector3		angFr;
 	Vector3		angTo;
 	float		termTtans		= 0.0f;
+	float		countTrans		= 0.0f;
 	//フェード用
 	public		float		termFadeIn		= 0.5f;
 	public		float		termFadeOut		= 0.5f;
@@ -231,6 +232,8 @@ public class MyCanvas : MonoBehaviour
 				switch(fadeEffect)
 				{
 					case	FADE_EFFECT.NOP:
+						count	= termFadeIn;
+						Update_FadeInZoom();
 						break;
 					case	FADE_EFFECT.ZOOM:
 						Update_FadeInZoom();
@@ -244,6 +247,8 @@ public class MyCanvas : MonoBehaviour
 				switch(fadeEffect)
 				{
 					case	FADE_EFFECT.NOP:
+						count	= termFadeOut;
+						Update_FadeOutZoom();
 						break;
 					case	FADE_EFFECT.ZOOM:
 						Update_FadeOutZoom();
@@ -405,15 +410,15 @@ public class MyCanvas : MonoBehaviour
 	}
 	void	Update_Transform()
 	{
-		count	+= Time.deltaTime;
+		countTrans	+= Time.deltaTime;
 		float	rat;
-		if(termTtans <= count)
+		if(termTtans <= countTrans)
 		{
 			rat			= 1.0f;
 		}
 		else
 		{
-			rat		= count / termTtans;
+			rat		= countTrans / termTtans;
 		}
 		if((transMode & TRANS.MOVE) == TRANS.MOVE)
 		{
@@ -969,7 +974,7 @@ public class MyCanvas : MonoBehaviour
 	public	void	Move(Vector3 pos, float trm)
 	{
 		transMode			|= TRANS.MOVE;
-		count				= 0;
+		countTrans			= 0;
 		termTtans			= trm;
 		posFr				= objPanel.transform.localPosition;
 		posTo				= pos;
@@ -977,7 +982,7 @@ public class MyCanvas : MonoBehaviour
 	public	void	Rotate(Vector3 ang, float trm)
 	{
 		transMode			|= TRANS.ROTATE;
-		count				= 0;
+		countTrans			= 0;
 		termTtans			= trm;
 		angFr				= objPanel.transform.localEulerAngles;
 		angTo				= ang;
@@ -985,7 +990,7 @@ public class MyCanvas : MonoBehaviour
 	public	void	Zoom(Vector3 scl, float trm)
 	{
 		transMode			|= TRANS.ZOOM;
-		count				= 0;
+		countTrans			= 0;
 		termTtans			= trm;
 		sclFr				= objPanel.transform.localScale;
 		sclTo				= scl;

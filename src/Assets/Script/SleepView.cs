@@ -3,7 +3,7 @@ using UnityEngine;
 public class SleepView : MonoBehaviour {
 	public GameObject target;
 
-	private bool befSleep;
+	private bool befSleep = true;
 	private Color defaultColor;
 	private Color defaultTintColor;
 	private Rigidbody cmpRig;

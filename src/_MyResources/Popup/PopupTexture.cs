@@ -85,7 +85,7 @@ public class PopupTexture : MonoBehaviour {
 			}
 			if ((effectStart & EFFECT.SWELL) == EFFECT.SWELL) {
 				float w = defaultScale.x * Mathf.Sin(rate*36  * effectParam[0].x) * 3 * (0.1f - rate)/0.1f;
-				float h = defaultScale.x * Mathf.Cos(rate*36   * effectParam[0].y) * 3 * (0.1f - rate)/0.1f;
+				float h = defaultScale.y * Mathf.Cos(rate*36   * effectParam[0].y) * 3 * (0.1f - rate)/0.1f;
 				this.transform.localScale = new Vector3(
 					Mathf.SmoothStep(0, defaultScale.x, rate*10) + w,
 					Mathf.SmoothStep(0, defaultScale.y, rate*10) + h,
@@ -102,7 +102,7 @@ public class PopupTexture : MonoBehaviour {
 			}
 			if ((effectFinal & EFFECT.SWELL) == EFFECT.SWELL) {
 				float w = defaultScale.x * Mathf.Sin((1-rate)*36 * effectParam[2].x) * 3 * (rate-0.9f)/0.1f;
-				float h = defaultScale.x * Mathf.Cos((1-rate)*36 * effectParam[2].y) * 3 * (rate-0.9f)/0.1f;
+				float h = defaultScale.y * Mathf.Cos((1-rate)*36 * effectParam[2].y) * 3 * (rate-0.9f)/0.1f;
 				this.transform.localScale = new Vector3(
 					Mathf.SmoothStep(defaultScale.x, 0, (rate-0.9f)*10) + w,
 					Mathf.SmoothStep(defaultScale.y, 0, (rate-0.9f)*10) + h,

@@ -70,6 +70,7 @@ public class ScreenFit : MonoBehaviour {
 		screenArea[0] = posA;
 		screenArea[1] = posB;
 		mode = MODE_LAUNCH;
+		sceneInitCount = 3;
 		BgName = nam;
 	}
 }

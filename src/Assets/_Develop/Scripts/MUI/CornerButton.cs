@@ -258,7 +258,7 @@ public class CornerButton : MonoBehaviour {
 		varX += 1f;
 		varY += 1f;
 
-		float dx = 0f, dy = 0f;
+		float dx = -defaultRect.width * varX / 2f, dy = -defaultRect.height * varY / 2f;
 		float width = defaultRect.width * varX;
 		float height = defaultRect.height * varY;
 
@@ -303,8 +303,8 @@ public class CornerButton : MonoBehaviour {
 		// タッチ範囲セット
 		area = new Rect(posA.x + cmpTex.pixelInset.x / Screen.width,
 		                posA.y + cmpTex.pixelInset.y / Screen.height,
-						posA.x + cmpTex.pixelInset.width / Screen.width,
-						posA.y + cmpTex.pixelInset.height / Screen.height);
+						cmpTex.pixelInset.width / Screen.width,
+						cmpTex.pixelInset.height / Screen.height);
 	}
 
 	// ////////////////////

@@ -61,6 +61,7 @@ public class MyTouch : MonoBehaviour {
 			selectedGameObject = null;
 			selectedGameObjectDown = null;
 			selectedHit = Vector3.zero;
+			return;
 		}
 
 		//
