@@ -73,7 +73,7 @@ public class IoTests : LibraryTest {
 	public void ScreenshotIsCapturedWithTheWaterMarkSavedSharedAndShown() {
 		MIO.TakeScreenShot();
 		Assert.False(MIO.EndOfTakeScreenShot());
-		Run(1);
+		Assert.DoesNotContain("ReadPixels before the frame is drawn", Output(() => Run(1)));
 		Assert.True(MIO.EndOfTakeScreenShot());
 		Assert.Equal(new Color(0f, 0f, 0f, 1f), MIO.pictureTexture.GetPixel(639, 0));
 		Assert.Equal(Color.white, MIO.captureTexture.GetPixel(639, 0));
@@ -102,7 +102,7 @@ public class IoTests : LibraryTest {
 	public void FilesAreWrittenAndReadValuesKeptInPreferencesAndDownloaded() {
 		MIO.FileSaveText(Temp("a.txt"), "one\r\ntwo");
 		Assert.Equal("one\r\ntwo", MIO.FileLoadText(Temp("a.txt")));
-		Assert.Equal(new[] { "one", string.Empty, "two" }, MIO.OpenReadToken(Temp("a.txt"), 0, false, false));
+		Assert.Equal(new[] { "one", "two" }, MIO.OpenReadToken(Temp("a.txt"), 0, false, false));
 		float[] values = { 1.5f, -2f, 3.25f };
 		MIO.FileSaveBinary(Temp("a.bin"), MIO.ConvertFloatsToBytes(values));
 		Assert.Equal(12, MIO.FileLoadBinary(Temp("a.bin")).Length);
@@ -113,6 +113,9 @@ public class IoTests : LibraryTest {
 		Texture2D tex;
 		MIO.DownloadToTexture(new Uri(Path.Combine(Resources.folder, "Texture/WaterMark/WaterMark.png")).AbsoluteUri, out tex);
 		Assert.Equal(16, tex.width);
+		System.Threading.Tasks.Task<WWW> missing = System.Threading.Tasks.Task.Run(() => MIO.Download(new Uri(Temp("missing.bin")).AbsoluteUri));
+		Assert.True(missing.Wait(5000));
+		Assert.NotNull(missing.Result.error);
 	}
 
 	[Fact]
@@ -207,6 +210,10 @@ public class IoTests : LibraryTest {
 		Ranking.ShowLeaderboardUI();
 		Ranking.ShowAchievementsUI();
 		Assert.False(Ranking.successReport);
+		Application.platform = RuntimePlatform.IPhonePlayer;
+		Ranking.successAuth = true;
+		Assert.Contains("Achivement [First] Report", Output(() => Ranking.ReportProgress("First", 100)));
+		Ranking.successAuth = false;
 	}
 
 	[Fact]
@@ -215,7 +222,7 @@ public class IoTests : LibraryTest {
 		Scene.Activate(go);
 		MyAdMob ads = go.GetComponent<MyAdMob>();
 		string o = Output(() => { ads.Show(); ads.Hide(); ads.Show(); ads.DestroyBanner(); ads.Show(); });
-		Assert.Equal(2, o.Split("HandleAdOpened event received").Length - 1);
+		Assert.Equal(2, o.Split("HandleAdLoaded event received").Length - 1);
 		o = Output(() => { ads.Load(); ads.ShowInterstitial(); });
 		Assert.Contains("HandleInterstitialLoaded event received", o);
 		Assert.Contains("HandleInterstitialOpened event received", o);

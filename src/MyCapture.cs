@@ -1,10 +1,12 @@
 using UnityEngine;
+using System.Collections;
 
 // フレームの終わりに画面をキャプチャして自分を消す（MIO.TakeScreenShot が System に付ける）
 public class MyCapture : MonoBehaviour {
 	public bool withShare = false;
 
-	void LateUpdate() {
+	IEnumerator Start() {
+		yield return new WaitForEndOfFrame();	// 描画が終わってから読む
 		MIO.pictureTexture = new Texture2D(Screen.width, Screen.height);
 		MIO.pictureTexture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
 		MIO.pictureTexture.Apply();

@@ -102,8 +102,9 @@ namespace UnityEngine {
 		public void SetPixel(int x, int y, Color c) { if (0 <= x && x < width && 0 <= y && y < height) pixels[y * width + x] = c; }
 		public void Apply() {}
 
-		// The screen is blank: what it reads is the clear colour.
+		// The screen is blank: what it reads is the clear colour. It is drawn only at the end of a frame.
 		public void ReadPixels(Rect source, int destX, int destY) {
+			if (!Engine.endOfFrame) Debug.LogError("ReadPixels before the frame is drawn");
 			for (int y = 0; y < (int)source.height; y++)
 				for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.black);
 		}
@@ -280,7 +281,8 @@ namespace UnityEngine {
 	public class WWW {
 		public readonly byte[] bytes = new byte[0];
 		public readonly string error;
-		public float progress { get { return 1f; } }
+		public float progress { get { return error == null ? 1f : 0f; } }
+		public bool isDone { get { return true; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
 		public WWW(string url) {

@@ -549,7 +549,7 @@ public class MIO : MonoBehaviour {
 	public static WWW Download(string url) {
 		WWW MyDown = new WWW(url);
 		while(true) {
-			if(1.0f <= MyDown.progress)	break;
+			if(MyDown.isDone)	break;	// 失敗したときはprogressが1にならない
 		}
 		return MyDown;
 	}
@@ -615,7 +615,7 @@ public class MIO : MonoBehaviour {
 		char[] splitChars ={'\r','\n'};	// 分割リスト（文字列）
 		string STmpF;
 		STmpF = FileLoadText(FileName);
-		FileConts = STmpF.Split(splitChars);//文字列名.Split que conserta a string em varios pedacos se achar o delimitador
+		FileConts = STmpF.Replace("\r\n", "\n").Split(splitChars);//文字列名.Split que conserta a string em varios pedacos se achar o delimitador
 		return FileConts;
 	}
 

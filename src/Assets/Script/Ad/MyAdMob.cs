@@ -75,13 +75,16 @@ public class MyAdMob : MonoBehaviour
 	{
 		if (statusB != STATUS.READY && statusB != STATUS.FAILED) return;
 
+		// Clean up the failed banner before creating a new one.
+		if (statusB != STATUS.READY) bannerView.Destroy();
+
 		// Create a smart banner at the configured position.
 		bannerView = new BannerView(adBnId, AdSize.SmartBanner, bannerPosision);
 
 		// Register for ad events.
 		bannerView.OnAdLoaded += HandleAdLoaded;
 		bannerView.OnAdFailedToLoad += HandleAdFailedToLoad;
-		bannerView.OnAdLoaded += HandleAdOpened;
+		bannerView.OnAdOpening += HandleAdOpened;
 		bannerView.OnAdClosed += HandleAdClosed;
 		bannerView.OnAdLeavingApplication += HandleAdLeftApplication;
 
@@ -93,6 +96,9 @@ public class MyAdMob : MonoBehaviour
 	private void RequestInterstitial()
 	{
 		if (statusI != STATUS.READY && statusI != STATUS.FAILED && statusI != STATUS.CLOSED) return;
+
+		// Clean up the closed or failed interstitial before creating a new one.
+		if (statusI != STATUS.READY) interstitial.Destroy();
 
 		// Initialize an InterstitialAd.
 		interstitial = new InterstitialAd(adIsId);

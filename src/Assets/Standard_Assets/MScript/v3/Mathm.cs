@@ -81,8 +81,8 @@ public class Mathm : MonoBehaviour {
 
 		// シャッフル
 		for (int i = 0; i < res1.Length; ++i) {
-			int n1 = Random.Range(0, res1.Length);
-			int n2 = Random.Range(0, res1.Length);
+			int n1 = i;
+			int n2 = Random.Range(i, res1.Length);
 			
 			int temp = res1[n1];
 			res1[n1] = res1[n2];

@@ -15,8 +15,8 @@ public static class Ranking {
 		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			Social.localUser.Authenticate(ProcessAuthentication);		// iOS/UNITY
 		} else {
-			Social.localUser.Authenticate(ProcessAuthentication);		// iOS/UNITY
 			authing = true;
+			Social.localUser.Authenticate(ProcessAuthentication);		// iOS/UNITY
 		}
 	}
 
@@ -76,6 +76,7 @@ public static class Ranking {
 		successReport = false;					// 送信する前に送信成功フラグを消去
 		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			UnityEngine.SocialPlatforms.GameCenter.GameCenterPlatform.ShowDefaultAchievementCompletionBanner(true);
+			Social.ReportProgress(id, prg, (bool success) => { successReport = success; Debug.Log("Achivement [" + id + "] Report : " + (success ? "Success!" : "Failure!")); } );
 		}
 		else
 		if (Application.platform == RuntimePlatform.Android) {
