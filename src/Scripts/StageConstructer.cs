@@ -189,7 +189,6 @@ public class StageConstructer : MonoBehaviour {
                 SquareArray.Add((byte)(j < lines[i].Length ? chipTable.IndexOf(lines[i].Substring(j, 1)) - 1 : -1));
                 StartOffset++;
             }
-            mp.sizeX = Math.Max(mp.sizeX, (ushort)lines[i].Length);
             mp.sizeY++;
         }
         mapStatus = (MapStatus[])MapArray.ToArray(typeof(MapStatus));
