@@ -36,7 +36,7 @@ public class Block : MonoBehaviour {
 	public short mode;
 	public bool WasGreetinged=false;
 
-	private float sizeZ;
+	private float sizeX;
 
 	// Use this for initialization
 	void Start () {
@@ -52,7 +52,7 @@ public class Block : MonoBehaviour {
 		}
 		mode=MODE_DEFAULT;
 
-		sizeZ=transform.localScale.x;
+		sizeX=transform.localScale.x;
 		
 		if(type==TYPE_SURVIVOR){
 			spriteScript=transform.GetChild(0).gameObject.GetComponent<MySprite>();
@@ -88,11 +88,11 @@ public class Block : MonoBehaviour {
 				}
 			}
 			else{
-				transform.localScale=new Vector3(sizeZ+0.1f*Mathf.Sin(countVib*30)*countVib,transform.localScale.y,transform.localScale.z);
+				transform.localScale=new Vector3(sizeX+0.1f*Mathf.Sin(countVib*30)*countVib,transform.localScale.y,transform.localScale.z);
 				countVib-=Time.deltaTime;
 				if(countVib<0f){
 					countVib=-1f;
-					transform.localScale=new Vector3(sizeZ,transform.localScale.y,transform.localScale.z);
+					transform.localScale=new Vector3(sizeX,transform.localScale.y,transform.localScale.z);
 				}
 			}
 		}
@@ -123,7 +123,7 @@ public class Block : MonoBehaviour {
 				if(transform.position.y<=8f) {
 					GameObject obj=Instantiate(Game.PtItemAppear,transform.position,Quaternion.identity) as GameObject;
 					obj.transform.parent=transform;
-					Sound.Play((Game.SE)(11+type-TYPE_ITEM_D2));
+					Sound.Play(Game.SE.ITEM_DOWN_2+type-TYPE_ITEM_D2);
 					WasGreetinged=true;
 				}
 			}
