@@ -316,7 +316,7 @@ public class MyCanvas : MonoBehaviour
 		}
 		canGrp.alpha	= Mathf.SmoothStep(0, 1, rat);
 
-		float	scl		= Mathf.Sin(Mathf.PI / 2) - Mathf.Sin(Mathf.PI / 1.6363636f) + Mathf.Sin((40 + 70 * rat) * Mathf.Deg2Rad);
+		float	scl		= Mathf.Sin(Mathf.PI / 2) - Mathf.Sin(110 * Mathf.Deg2Rad) + Mathf.Sin((40 + 70 * rat) * Mathf.Deg2Rad);
 		defaultScale	= new Vector3(scl, scl, 0.0f);
 	}
 	void	Update_FadeOutPopup()
@@ -337,7 +337,7 @@ public class MyCanvas : MonoBehaviour
 			}
 			canGrp.alpha	= rat;
 
-			float	scl		= Mathf.Sin(Mathf.PI / 2) - Mathf.Sin(Mathf.PI / 1.6363636f) + Mathf.Sin((40 + 70 * rat) * Mathf.Deg2Rad);
+			float	scl		= Mathf.Sin(Mathf.PI / 2) - Mathf.Sin(110 * Mathf.Deg2Rad) + Mathf.Sin((40 + 70 * rat) * Mathf.Deg2Rad);
 			defaultScale	= new Vector3(scl, scl, 0.0f);
 		}
 		if(count == termFadeOut)
