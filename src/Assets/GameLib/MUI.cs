@@ -313,7 +313,7 @@ public class MUI : MonoBehaviour {
 			if( style.imagePosition == ImagePosition.ImageOnly ) {	//画像だけのよう。
 				continue;
 			}
-			string[] words = style.name.ToString().Split(new string[]{"*"}, System.StringSplitOptions.None );	//ラベルに*は使わない。
+			string[] words = style.name.Split(new string[]{"*"}, System.StringSplitOptions.None );	//ラベルに*は使わない。
 			float bias = 1.0f;
 			if( 1 < words.Length ) {
 				bias = float.Parse( words[1], System.Globalization.CultureInfo.InvariantCulture );

@@ -443,7 +443,7 @@ public class CornerButton : MonoBehaviour {
 			readyPush = false;
 			
 			// タップチェック
-			Vector2 getPos = (Vector2)Camera.main.ScreenToViewportPoint(Input.mousePosition);
+			Vector2 getPos = Camera.main.ScreenToViewportPoint(Input.mousePosition);
 			if (area.Contains(getPos)) {
 				if (flgCancel) {
 					Release();
