@@ -378,7 +378,7 @@ public class MIO : MonoBehaviour {
 	#endregion
 	#region ビデオキャプチャ（シェア）
 
-	// フェイスカメラ̖状況
+	// フェイスカメラ状況
 	public enum FACECAM : int {
 		NOT_USE,			// 未使用
 		USE_WITHOUT_PREVIEW,	// プレビューなし
@@ -389,7 +389,7 @@ public class MIO : MonoBehaviour {
 	public static bool recordPlayVideo = false;
 	public static bool haveVideo = false;
 
-	// フェイスカメラ̖表示位置
+	// フェイスカメラ表示位置
 	public static SpriteAlignment faceCameraAlignment = SpriteAlignment.TopRight;
 	public static Button btnFaceCamera = null;		// フェイスカメラ設定ボタン
 	public static MyButtonCycle btcFaceCamera = null;	// フェイスカメラ設定ボタン
